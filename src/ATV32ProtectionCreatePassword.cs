@@ -67,7 +67,7 @@ namespace ATV32Protection
                     bool confim = protectionManager.WritePassword(strPassword, protectionLevel);
                     var protectionLevelParam =
                         ElementPath.GetAttribute(
-                            "MDL#DeviceParameters|CFG#DeviceProtection|PRM#DeviceProtectionPrm|ATB#Value", kernel);
+                            ATV32ProtectionUtilities.INFORMATION_PROVIDER_PATH + ATV32ProtectionUtilities.LEVEL_VALUE_PATH, kernel);
                     // The level attribute is updated even when the write failed.
                     if (protectionLevelParam != null)
                         protectionLevelParam.ChangeFromString(this, protectionLevel);

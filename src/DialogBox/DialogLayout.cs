@@ -76,9 +76,10 @@ namespace ATV32Protection.DialogBox
 
         public static void Buttons(TableLayoutPanel table, params Button[] buttons)
         {
-            var row = new FlowLayoutPanel {AutoSize = true, Anchor = AnchorStyles.Right};
+            var row = new FlowLayoutPanel {AutoSize = true, WrapContents = false, Anchor = AnchorStyles.Right};
             row.Controls.AddRange(buttons);
-            Row(table, null, row);
+            // In the field column, which then widens to hold them all.
+            Row(table, "", row);
         }
     }
 }

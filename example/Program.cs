@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Windows.Forms;
 using ArchitectureLayer.Services;
 using ATV32Protection;
 using DD.FM.Architecture;
@@ -56,7 +55,6 @@ namespace Example
                 return 2;
             }
 
-            Application.EnableVisualStyles();
             var drive = BuildDrive(args.Skip(1));
             var device = BuildDevice(drive, UserLevel.Standard);
             object returned;

@@ -9,10 +9,11 @@ if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command
 fi
 dotnet build ATV32Protection.slnx -nologo -v quiet
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+log=$(mktemp)
 status=0
 xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-  tests/bin/Debug/net48/ATV32Protection.Tests.dll -parallel none | tee /tmp/atv32-tests.log || status=$?
+  tests/bin/Debug/net48/ATV32Protection.Tests.dll -parallel none | tee "$log" || status=$?
 # xunit's summary "Total: T, Errors: E, Failed: F, Skipped: S" as a plain closing line.
-sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' /tmp/atv32-tests.log |
+sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' "$log" |
   awk '{ print $1 - $2 - $3 - $4 " passed, " $2 + $3 " failed, " $4 " skipped" }'
 exit $status

@@ -16,7 +16,8 @@ namespace ATV32Protection
         private const string _ReadObjectCommunicationServiceId = "IocReadObject";
         private const string _WriteObjectCommunicationServiceId = "IocWriteObject";
         private const string ACTION_ID = "ProtectionManager";
-        private const string LEVEL2 = "Level2";
+        public const string LEVEL1 = "Level1";
+        public const string LEVEL2 = "Level2";
         private const byte _NbObject = 1;
         private const byte _TotalObjectsSize = 2;
         private const byte _DestinationAddress = 1;
@@ -64,7 +65,7 @@ namespace ATV32Protection
             ushort code;
             if (Read(ATV32ProtectionUtilities._CODPathAdress, out code) && code > 0)
             {
-                level = "Level1";
+                level = LEVEL1;
                 return code;
             }
 

@@ -9,9 +9,6 @@ namespace ATV32Protection.DialogBox
     /// </summary>
     internal static class DialogLayout
     {
-        public const string Level1 = "Level1";
-        public const string Level2 = "Level2";
-
         public static TableLayoutPanel Table(Form form, string name, string title)
         {
             form.Name = name;
@@ -57,8 +54,10 @@ namespace ATV32Protection.DialogBox
         public static ComboBox Levels(string level)
         {
             var comboBox = new ComboBox {Name = "levelComboBox", DropDownStyle = ComboBoxStyle.DropDownList, Width = 120};
-            comboBox.Items.AddRange(new object[] {Level1, Level2});
-            comboBox.SelectedItem = level == Level2 ? Level2 : Level1;
+            comboBox.Items.AddRange(new object[] {ATV32ProtectionManager.LEVEL1, ATV32ProtectionManager.LEVEL2});
+            comboBox.SelectedItem = level == ATV32ProtectionManager.LEVEL2
+                ? ATV32ProtectionManager.LEVEL2
+                : ATV32ProtectionManager.LEVEL1;
             return comboBox;
         }
 

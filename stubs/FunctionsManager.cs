@@ -41,13 +41,30 @@ namespace DD.FM.Architecture
 
         public object[] DisplayComplexDialogBoxNoBorder(string panelName, params object[] arguments)
         {
-            MessageBox.Show(string.Join(Environment.NewLine, arguments), panelName);
+            ShowMessage(string.Join(Environment.NewLine, arguments), panelName);
             return null;
         }
 
         public void DisplayMessageDialogBox(MsgConf msgConf, List<string> messages)
         {
-            MessageBox.Show(string.Join(Environment.NewLine, messages), msgConf.Title);
+            ShowMessage(string.Join(Environment.NewLine, messages), msgConf.Title);
+        }
+
+        /// <summary>
+        /// Mono's Windows Forms races when windows of two threads take events at once, so a message
+        /// that comes while a dialog of another thread is open is shown on that dialog's thread.
+        /// </summary>
+        private static void ShowMessage(string text, string caption)
+        {
+            var open = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Visible);
+            if (open != null && open.InvokeRequired)
+            {
+                open.Invoke((MethodInvoker) (() => MessageBox.Show(text, caption)));
+            }
+            else
+            {
+                MessageBox.Show(text, caption);
+            }
         }
     }
 }

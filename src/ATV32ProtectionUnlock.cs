@@ -178,13 +178,13 @@ namespace ATV32Protection
                     if (ReadPassword())
                     {
                         string state = currentUCAttribute.AsString();
-                        // If the drive reports no password (0), the loop is skipped, isRecovery
-                        // stays false and the result is unlocked. If ReadPassword fails,
-                        // isRecovery stays null and the result is locked.
+                        // If the drive reports no password (0) or is already open (its code),
+                        // the loop is skipped, isRecovery stays false and the result is unlocked.
+                        // If ReadPassword fails, isRecovery stays null and the result is locked.
                         isRecovery = false;
                         // Repeats while the drive still reads back 1, meaning the entered password
                         // was refused, and no dialog was cancelled.
-                        while ((readPassword >= 1)
+                        while ((readPassword == 1)
                                && !((res != null) && (res == DialogBoxResult.CancelOrNo))
                                && !((res1 != null) && (res1 == DialogBox.DialogBoxResult.CancelOrNo)))
                         {
@@ -359,8 +359,8 @@ namespace ATV32Protection
             }
 
             // Example: the drive reads 1, the user enters a password and the drive then reads
-            // 1234, so the result is unlocked. If the drive reads 0, the loop is skipped with
-            // isRecovery false, which is also unlocked.
+            // 1234, so the result is unlocked. If the drive reads 0 or its code, the loop is skipped
+            // with isRecovery false, which is also unlocked.
             if ((((isRecovery != null) && ((bool) isRecovery)) && readPassword > 1)
                 ||
                 (((isRecovery != null) && !((bool) isRecovery))))

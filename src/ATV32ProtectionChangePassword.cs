@@ -83,21 +83,21 @@ namespace ATV32Protection
                     {
                         UInt16 passwordDialog = Convert.ToUInt16(currentPassword);
                         string protectionLevelReaded = "";
-                        UInt16 deviceProtectionLevelReaded =
+                        UInt16 devicePasswordReaded =
                             protectionManager.ReadPassword(ref protectionLevelReaded);
 
                         //If locked : need to pass passwrod
-                        if (deviceProtectionLevelReaded == 1)
+                        if (devicePasswordReaded == 1)
                         {
                             // Writing the current password unlocks the drive. The read-back is
                             // then compared with what the user typed.
                             protectionManager.WritePassword(currentPassword, protectionLevelReaded);
-                            deviceProtectionLevelReaded = protectionManager.ReadPassword(ref protectionLevelReaded);
+                            devicePasswordReaded = protectionManager.ReadPassword(ref protectionLevelReaded);
                         }
 
                         // Anything other than the entered code sets bit 1, including a read-back
                         // still at 1.
-                        if (deviceProtectionLevelReaded == passwordDialog)
+                        if (devicePasswordReaded == passwordDialog)
                         {
                             if (newPassword == newPasswordAgain)
                             {
@@ -117,9 +117,9 @@ namespace ATV32Protection
                                     // dialog, because res stays false.
                                     if (res)
                                     {
-                                        var msgConf = new MsgConf((MsgIco) (MsgIco.Ico_Confirmation),
-                                            (MsgStyle) (MsgStyle.Style_Text),
-                                            (MsgBt) (MsgBt.Confirmation_Ok),
+                                        var msgConf = new MsgConf(MsgIco.Ico_Confirmation,
+                                            MsgStyle.Style_Text,
+                                            MsgBt.Confirmation_Ok,
                                             Properties.Resources.TITLE_CHANGE_PASSWORD);
                                         var msg = new System.Collections.Generic.List<string>
                                                   {Properties.Resources.PASSWORD_MODIFICATION_SUCCESS};
@@ -127,9 +127,9 @@ namespace ATV32Protection
                                     }
                                     else
                                     {
-                                        var msgConf = new MsgConf((MsgIco) (MsgIco.Ico_Confirmation),
-                                            (MsgStyle) (MsgStyle.Style_Text),
-                                            (MsgBt) (MsgBt.Confirmation_Ok),
+                                        var msgConf = new MsgConf(MsgIco.Ico_Confirmation,
+                                            MsgStyle.Style_Text,
+                                            MsgBt.Confirmation_Ok,
                                             Properties.Resources.TITLE_CHANGE_PASSWORD);
                                         var msg = new System.Collections.Generic.List<string>
                                                   {Properties.Resources.PASSWORD_MODIFICATION_FAILED};
@@ -177,7 +177,7 @@ namespace ATV32Protection
         {
             functionManager.DisplayComplexDialogBox
                     ("ChangePasswordDialogBox", errorMask, currentPassword, newPassword, newPasswordAgain,
-                    protectionLevel, (object) param);
+                    protectionLevel, param);
         }
     }
 }

@@ -64,7 +64,7 @@ namespace ATV32Protection
                     protectionLevel = (String) ((object[]) param.Param)[1];
                     // The password is written twice, and only the second result decides success.
                     protectionManager.WritePassword(strPassword, protectionLevel);
-                    bool confim = protectionManager.WritePassword(strPassword, protectionLevel);
+                    bool confirm = protectionManager.WritePassword(strPassword, protectionLevel);
                     var protectionLevelParam =
                         ElementPath.GetAttribute(
                             ATV32ProtectionUtilities.INFORMATION_PROVIDER_PATH + ATV32ProtectionUtilities.LEVEL_VALUE_PATH, kernel);
@@ -72,11 +72,11 @@ namespace ATV32Protection
                     if (protectionLevelParam != null)
                         protectionLevelParam.ChangeFromString(this, protectionLevel);
 
-                    if (confim)
+                    if (confirm)
                     {
-                        var msgConf = new MsgConf((MsgIco) (MsgIco.Ico_Confirmation),
-                            (MsgStyle) (MsgStyle.Style_Text),
-                            (MsgBt) (MsgBt.Confirmation_Ok),
+                        var msgConf = new MsgConf(MsgIco.Ico_Confirmation,
+                            MsgStyle.Style_Text,
+                            MsgBt.Confirmation_Ok,
                             Properties.Resources.TITLE_CREATE_PASSWORD);
                         var msg = new System.Collections.Generic.List<string>
                                   {Properties.Resources.PASSWORD_CREATE_SUCCESS};
@@ -85,9 +85,9 @@ namespace ATV32Protection
                     }
                     else
                     {
-                        var msgConf = new MsgConf((MsgIco) (MsgIco.Ico_Confirmation),
-                            (MsgStyle) (MsgStyle.Style_Text),
-                            (MsgBt) (MsgBt.Confirmation_Ok),
+                        var msgConf = new MsgConf(MsgIco.Ico_Confirmation,
+                            MsgStyle.Style_Text,
+                            MsgBt.Confirmation_Ok,
                             Properties.Resources.TITLE_CREATE_PASSWORD);
                         var msg = new System.Collections.Generic.List<string>
                                   {Properties.Resources.PASSWORD_CREATE_FAILED};
@@ -112,7 +112,7 @@ namespace ATV32Protection
         private void ShowDialogBox(object param)
         {
             functionManager.DisplayComplexDialogBox
-                    ("CreatePasswordDialogBox", strPassword, protectionLevel, (Object) param);
+                    ("CreatePasswordDialogBox", strPassword, protectionLevel, param);
         }
     }
 }

@@ -140,23 +140,23 @@ namespace ATV32Protection
             int panelId = 0;
 
             DialogBoxResult? res = null;
-            DialogBox.DialogBoxResult? res1 = null;
+            DialogBox.DialogBoxResult? variantRes = null;
 
-            var ivar_CODParameter = (UInt16Attribute)
+            var codAddressAttribute = (UInt16Attribute)
                                     parameterManager.GetAttribute(_CODPathAdress);
-            var ivar_COD2Parameter = (UInt16Attribute)
+            var cod2AddressAttribute = (UInt16Attribute)
                                      parameterManager.GetAttribute(_COD2PathAdress);
-            var ivarKEYParameter = (UInt16Attribute)
+            var keyAddressAttribute = (UInt16Attribute)
                                    parameterManager.GetAttribute(_KEYPathAdress);
-            var ivarULRParameter = (UInt16Attribute)
+            var ulrAddressAttribute = (UInt16Attribute)
                                    parameterManager.GetAttribute(_ULRPathAdress);
 
             // Register addresses are read again from the parameter model on every call.
             // ushort.Parse throws if an attribute does not hold a number.
-            _CODParameterAddress = ushort.Parse(ivar_CODParameter.AsString());
-            _COD2ParameterAddress = ushort.Parse(ivar_COD2Parameter.AsString());
-            _KEYParameterAddress = ushort.Parse(ivarKEYParameter.AsString());
-            _ULRParameterAddress = ushort.Parse(ivarULRParameter.AsString());
+            _CODParameterAddress = ushort.Parse(codAddressAttribute.AsString());
+            _COD2ParameterAddress = ushort.Parse(cod2AddressAttribute.AsString());
+            _KEYParameterAddress = ushort.Parse(keyAddressAttribute.AsString());
+            _ULRParameterAddress = ushort.Parse(ulrAddressAttribute.AsString());
 
             // Without an int action no connection is opened and all three results are false.
             if (arguments != null && arguments.Length > 0 && (arguments[0] is int))
@@ -186,7 +186,7 @@ namespace ATV32Protection
                         // was refused, and no dialog was cancelled.
                         while ((readPassword == 1)
                                && !((res != null) && (res == DialogBoxResult.CancelOrNo))
-                               && !((res1 != null) && (res1 == DialogBox.DialogBoxResult.CancelOrNo)))
+                               && !((variantRes != null) && (variantRes == DialogBox.DialogBoxResult.CancelOrNo)))
                         {
                             isRecovery = true;
                             object[] @params;
@@ -200,7 +200,7 @@ namespace ATV32Protection
                                         // With ULR 0, the KEY register value is written as the
                                         // password and no dialog is shown. Recovery ends here and
                                         // counts as unlocked, even when KEY could not be read.
-                                        if (transferRights.ULR == 0) //ULR == 0
+                                        if (transferRights.ULR == (int) ULRValue.ULR0)
                                         {
                                             if (ReadPasswordFromKeyParameter())
                                             {
@@ -252,8 +252,8 @@ namespace ATV32Protection
 
                                     @params = functionManager.DisplayComplexDialogBox("EnterPasswordVariantDialogBox",
                                         strPassword, newPassword, isUlr1);
-                                    res1 = (DialogBox.DialogBoxResult?) @params[0];
-                                    if ((res1 != null) && (res1 == DialogBox.DialogBoxResult.Continue))
+                                    variantRes = (DialogBox.DialogBoxResult?) @params[0];
+                                    if ((variantRes != null) && (variantRes == DialogBox.DialogBoxResult.Continue))
                                     {
                                         // Continue writes the KEY value as the password. A
                                         // read-back above 1 sets isContinueOffline and the
@@ -275,7 +275,7 @@ namespace ATV32Protection
                                             isRecovery = false;
                                         }
                                     }
-                                    else if ((res1 != null) && (res1 == DialogBox.DialogBoxResult.YesOrOK))
+                                    else if ((variantRes != null) && (variantRes == DialogBox.DialogBoxResult.YesOrOK))
                                     {
                                         newPassword = (string) @params[1];
 
@@ -294,7 +294,7 @@ namespace ATV32Protection
                                             strPassword = Properties.Resources.pswValueNotValidError;
                                         }
                                     }
-                                    else if ((res1 != null) && (res1 == DialogBox.DialogBoxResult.CancelOrNo))
+                                    else if ((variantRes != null) && (variantRes == DialogBox.DialogBoxResult.CancelOrNo))
                                     {
                                         isCancel = true;
                                     }
@@ -394,7 +394,7 @@ namespace ATV32Protection
                 ACTION_ID
                 );
 
-            if ((output == null) || (output.Length.Equals(2) == false) || ((bool) output[0] == false))
+            if ((output == null) || (output.Length != 2) || ((bool) output[0] == false))
             {
             }
             else
@@ -518,7 +518,7 @@ namespace ATV32Protection
         /// </summary>
         private bool ReadPasswordFromKeyParameter()
         {
-            bool BDone;
+            bool isDone;
             ushort pswValue = 0;
 
             var output = systemDevice.ProtocolsManager.ExecuteCommunicationService(_ReadObjectCommunicationServiceId,
@@ -529,11 +529,11 @@ namespace ATV32Protection
 
             if ((output == null) || (output.Length != 2) || ((bool) output[0] == false))
             {
-                BDone = false;
+                isDone = false;
             }
             else
             {
-                BDone = true;
+                isDone = true;
                 var buffer = (byte[]) output[1];
                 pswValue = (ushort) ConvertToInt(buffer);
             }
@@ -543,7 +543,7 @@ namespace ATV32Protection
                 keyValue = pswValue;
             }
 
-            return BDone;
+            return isDone;
         }
 
         /// <summary>
@@ -657,7 +657,7 @@ namespace ATV32Protection
         /// </summary>
         private byte GetMostSignificantByte(UInt16 code)
         {
-            return (byte) ((byte) (code >> 8) & 0xff);
+            return (byte) ((code >> 8) & 0xff);
         }
 
         /// <summary>
@@ -667,35 +667,34 @@ namespace ATV32Protection
         /// <returns>true if and only if password belongs to the intervall [2, 9999]</returns>
         public static bool IsValidPassword(string password)
         {
-            bool b = true;
+            bool isValidPassword = true;
             // At most four characters keeps the value within 9999, so ushort.Parse below cannot
             // overflow. The per-character check also rejects signs and spaces before Parse sees
             // them.
             if (string.IsNullOrEmpty(password) || (password.Length > 4))
             {
-                b = false;
+                isValidPassword = false;
             }
             else
             {
-                string text = password;
-                for (int i = 0; i < text.Length; i++)
+                for (int i = 0; i < password.Length; i++)
                 {
-                    char c = text[i];
-                    if ((c < '0' || c > '9') && b)
+                    char c = password[i];
+                    if ((c < '0' || c > '9') && isValidPassword)
                     {
-                        b = false;
+                        isValidPassword = false;
                     }
                 }
             }
 
             // 0 and 1 are refused because DoExecute treats a read-back of 0 as no password and 1
             // as still locked.
-            if (b && ushort.Parse(password) <= 1)
+            if (isValidPassword && ushort.Parse(password) <= 1)
             {
-                b = false;
+                isValidPassword = false;
             }
 
-            return b;
+            return isValidPassword;
         }
     }
 }

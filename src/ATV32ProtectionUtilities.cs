@@ -52,14 +52,14 @@ namespace ATV32Protection
             }
             else
             {
-                ushort passwordConvertedP;
+                ushort passwordConverted;
                 // TryParse with default styles also accepts surrounding white space and a leading
                 // sign, so " 12" passes here. The four-character cap keeps the value within ushort
                 // range.
-                if (UInt16.TryParse(password, out passwordConvertedP))
+                if (UInt16.TryParse(password, out passwordConverted))
                 {
                     // 0 and 1 are refused, so valid passwords run from 2 to 9999.
-                    if (passwordConvertedP <= 1)
+                    if (passwordConverted <= 1)
                     {
                         isValidPassword = false;
                     }
